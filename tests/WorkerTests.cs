@@ -62,29 +62,24 @@ namespace Helpers.Tests
         {
             // The test host blocks pool threads of its own; leave room for ticks to run side by side.
             ThreadPool.SetMinThreads(8, 8);
-            int running = 0, most = 0, runs = 0;
+            int running = 0, runs = 0;
+            var overlapped = false;
             using (var worker = new Worker("slow", 10, new RecordingLogger()) { IsParallel = parallel })
             {
                 worker.Action = log =>
                 {
-                    var now = Interlocked.Increment(ref running);
-                    InterlockedMax(ref most, now);
+                    if (Interlocked.Increment(ref running) > 1)
+                    {
+                        overlapped = true;
+                    }
                     Thread.Sleep(100);
                     Interlocked.Decrement(ref running);
                     Interlocked.Increment(ref runs);
                 };
                 worker.Start();
-                WaitFor(() => runs >= 3 && (!parallel || most > 1));
+                WaitFor(() => runs >= 3 && (!parallel || overlapped));
             }
-            Assert.Equal(parallel, most > 1);
-        }
-
-        private static void InterlockedMax(ref int target, int value)
-        {
-            int seen;
-            while ((seen = target) < value && Interlocked.CompareExchange(ref target, value, seen) != seen)
-            {
-            }
+            Assert.Equal(parallel, overlapped);
         }
     }
 }

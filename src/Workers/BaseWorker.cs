@@ -36,16 +36,19 @@ namespace Helpers.Workers
         {
             try
             {
-                if (IsParallelLocked)
+                lock (timer)
                 {
-                    return;
-                }
+                    if (IsParallelLocked)
+                    {
+                        return;
+                    }
 
-                // In non-parallel mode the flag makes ticks arriving during a run return at once,
-                // so runs do not overlap.
-                if (!IsParallel)
-                {
-                    IsParallelLocked = true;
+                    // In non-parallel mode the flag makes ticks arriving during a run return at once,
+                    // so runs do not overlap.
+                    if (!IsParallel)
+                    {
+                        IsParallelLocked = true;
+                    }
                 }
 
                 Elapsed();
